@@ -1,0 +1,33 @@
+using System;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+[Serializable]
+public class DontDestroyOnLoad : MonoBehaviour
+{
+    public void Start()
+    {
+        // Keeps this object across scene loads.
+        Object.DontDestroyOnLoad(gameObject.transform);
+    }
+    public void Update()
+    {
+        // Keeps the object 5 units past whichever camera exists, preferring MainCamera. If neither
+        // exists, it stays put.
+        if (GameObject.FindGameObjectWithTag("MainCamera") != null)
+        {
+            float b = GameObject.FindGameObjectWithTag("MainCamera").transform.position.z + 5;
+            Vector3 a = transform.position;
+            a.z = b;
+            transform.position = a;
+        }
+        else if (GameObject.FindGameObjectWithTag("MenuCam") != null)
+        {
+            float b = GameObject.FindGameObjectWithTag("MenuCam").transform.position.z + 5;
+            Vector3 a = transform.position;
+            a.z = b;
+            transform.position = a;
+        }
+    }
+    public void Main() { }
+}
