@@ -47,14 +47,14 @@ public static class Engine {
     public static void Frame() {
         frame++;
         Time.deltaTime = Time.timeScale / 60f;
-        var behaviours = Live();
+        var behaviours = Active<MonoBehaviour>();
         foreach (var b in behaviours) Begin(b);
         foreach (var b in behaviours) { Begin(b); if (IsLive(b)) Call(b, "Update"); }
         foreach (var c in coroutines.ToList()) if (c.frame < frame) c.Step();
         coroutines.RemoveAll(c => c.done);
         Physics.Step();
         drawn.Clear();
-        foreach (var b in Live()) { Begin(b); if (IsLive(b)) Call(b, "OnGUI"); }
+        foreach (var b in Active<MonoBehaviour>()) { Begin(b); if (IsLive(b)) Call(b, "OnGUI"); }
         var left = new List<(Object, float)>();
         foreach (var (obj, time) in doomed.ToList())
             if (time - Time.deltaTime > 0) left.Add((obj, time - Time.deltaTime)); else Kill(obj);
@@ -77,8 +77,8 @@ public static class Engine {
         scenes[name]();
     }
 
-    static List<MonoBehaviour> Live() =>
-        objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<MonoBehaviour>().ToList();
+    /// <summary>The components of type T on active objects, as they stand now.</summary>
+    internal static List<T> Active<T>() => objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().ToList();
 
     static bool IsLive(Behaviour b) => b != null && b.enabled && b.gameObject.activeInHierarchy;
 
@@ -427,9 +427,8 @@ public struct Ray {
 public static class Physics {
     /// <summary>Moves each rigidbody by its velocity, then tells both objects of each new overlap.</summary>
     internal static void Step() {
-        var active = Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).ToList();
-        foreach (var body in active.OfType<Rigidbody>()) body.transform.position += body.velocity * Time.deltaTime;
-        var colliders = active.OfType<Collider>().ToList();
+        foreach (var body in Engine.Active<Rigidbody>()) body.transform.position += body.velocity * Time.deltaTime;
+        var colliders = Engine.Active<Collider>();
         foreach (var a in colliders.Where(c => c.rigidbody != null))
             foreach (var b in colliders.Where(c => c.gameObject != a.gameObject))
                 Engine.Touching(a, b, a.Overlaps(b));
@@ -438,7 +437,7 @@ public static class Physics {
     /// <summary>Hits the nearest active collider box that the ray meets within maxDistance.</summary>
     public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) {
         hitInfo = default;
-        foreach (var c in Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<Collider>()) {
+        foreach (var c in Engine.Active<Collider>()) {
             Vector3 p = c.transform.position, size = c.transform.lossyScale;
             float near = 0, far = maxDistance;
             for (int i = 0; i < 3 && near <= far; i++) {
