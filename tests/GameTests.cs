@@ -33,10 +33,17 @@ public class GameTests {
 
     static Color Colour(string name) => Find(name).renderer.material.color;
 
+    /// <summary>Runs frames until the craft has hit a piece, and returns what they printed.</summary>
+    static string UntilDead() {
+        string output = "";
+        while (!GameManager.dead) output += Run("frames 1");
+        return output;
+    }
+
     /// <summary>Plays RandomLevel with the craft on the tube's axis until it hits a piece and the end screen is up.</summary>
     static void Die() {
         Run("load RandomLevel");
-        while (!GameManager.dead) Run("frames 1");
+        UntilDead();
         Run("frames 120");
     }
 
@@ -205,8 +212,7 @@ public class GameTests {
     [Fact]
     public void DeathExplodesTheCraftAndSlidesInTheEndScreen() {
         Start("load RandomLevel");
-        string output = "";
-        while (!GameManager.dead) output += Run("frames 1");
+        var output = UntilDead();
         Assert.Contains("Col", output);
         Assert.Contains("AudioSource.Play: Explosion", output);
         Assert.True(Find("Explosion").GetComponent<ParticleEmitter>().emit);
@@ -229,12 +235,12 @@ public class GameTests {
     [Fact]
     public void RecordIsKeptOnlyWhenBeaten() {
         Start("load RandomLevel");
-        while (!GameManager.dead) Run("frames 1");
+        UntilDead();
         PlayerPrefs.SetFloat("Record", GameManager.scoreRounded);
         Run("frames 120");
         Assert.False(GameManager.newRecord);
         Run("load RandomLevel");
-        while (!GameManager.dead) Run("frames 1");
+        UntilDead();
         PlayerPrefs.SetFloat("Record", GameManager.scoreRounded - 0.01f);
         Run("frames 120");
         Assert.True(GameManager.newRecord);
