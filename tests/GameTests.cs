@@ -33,10 +33,11 @@ public class GameTests {
 
     static Color Colour(string name) => Find(name).renderer.material.color;
 
-    /// <summary>Runs frames until the craft has hit a piece, and returns what they printed.</summary>
+    /// <summary>Runs frames until the craft has hit a piece (failing after 10 s), and returns what they printed.</summary>
     static string UntilDead() {
         string output = "";
-        while (!GameManager.dead) output += Run("frames 1");
+        for (int frame = 0; frame < 600 && !GameManager.dead; frame++) output += Run("frames 1");
+        Assert.True(GameManager.dead);
         return output;
     }
 
@@ -182,7 +183,7 @@ public class GameTests {
         Run("frames 60");
         Assert.Equal(speed + 0.1f, TubeManager.speed, 0.01f);
         Assert.NotEqual(angle, piece.eulerAngles.z);
-        while (Find("Tube").position.z > -15) Run("frames 1");
+        for (int frame = 0; frame < 600 && Find("Tube").position.z > -15; frame++) Run("frames 1");
         Run("frames 1");
         Assert.Equal(30, Find("1").localPosition.z);
         Assert.Equal("Dead", Assert.Single(Find("1").Cast<Transform>()).tag);
