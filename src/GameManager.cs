@@ -121,6 +121,11 @@ public class GameManager : MonoBehaviour
     /// </summary>
     public virtual void DoRes()
     {
+        // DoDead destroys the score strip and text, so after that there is nothing to lay out.
+        if (scoreBackground == null || scoreText == null)
+        {
+            return;
+        }
         Rect backgroundInset = scoreBackground.pixelInset;
         backgroundInset.height = Screen.width / 20;
         scoreBackground.pixelInset = backgroundInset;
@@ -297,7 +302,11 @@ public class GameManager : MonoBehaviour
     {
         // Set so obstacles freeze; it is cleared again only when a new countdown finishes.
         countingDown = true;
-        pauseGUI.enabled = false;
+        // PauseGUI is destroyed on death, while P and Space still pause.
+        if (pauseGUI != null)
+        {
+            pauseGUI.enabled = false;
+        }
         Time.timeScale = 0;
         paused = true;
         // A countdown still running would set start to false while paused, so it is stopped and
@@ -376,7 +385,10 @@ public class GameManager : MonoBehaviour
         UnityEngine.Object.Destroy(GameObject.Find("replayButton"));
         UnityEngine.Object.Destroy(GameObject.Find("menuButton"));
         Time.timeScale = 1;
-        pauseGUI.enabled = true;
+        if (pauseGUI != null)
+        {
+            pauseGUI.enabled = true;
+        }
         paused = false;
         StartCoroutine("countDown");
     }

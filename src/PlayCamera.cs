@@ -13,8 +13,10 @@ public class PlayCamera : MonoBehaviour {
 	}
 	
 	public void Update () {
+		// The player is destroyed when it hits a deadly piece; the camera then stays where it is.
+		if (player == null)
+			return;
 		Vector3 pos = transform.localPosition;
-		// Throws every frame once the player is destroyed, because player then reads as null.
 		pos.z = (player.transform.position.y)*.5f;
 		transform.localPosition = pos;
 		pos = transform.position;
