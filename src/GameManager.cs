@@ -54,40 +54,23 @@ public class GameManager : MonoBehaviour
         // Height is a twentieth of the screen width, so at 1280 wide the strip is 64 px tall and
         // 384 px wide.
         backgroundInset.height = Screen.width / 20;
-        scoreBackground.pixelInset = backgroundInset;
-        float backgroundWidth = scoreBackground.pixelInset.height * 6;
-        backgroundInset = scoreBackground.pixelInset;
-        backgroundInset.width = backgroundWidth;
-        scoreBackground.pixelInset = backgroundInset;
-        backgroundInset = scoreBackground.pixelInset;
+        backgroundInset.width = backgroundInset.height * 6;
         // Integer division: on an odd width the left edge is rounded toward zero by half a pixel.
         backgroundInset.x = -(Screen.width / 2);
-        scoreBackground.pixelInset = backgroundInset;
-        float backgroundY = Screen.height / 2 - scoreBackground.pixelInset.height;
-        backgroundInset = scoreBackground.pixelInset;
-        backgroundInset.y = backgroundY;
+        backgroundInset.y = Screen.height / 2 - backgroundInset.height;
         scoreBackground.pixelInset = backgroundInset;
         scoreText = (GUIText)GameObject.FindGameObjectWithTag("Score").GetComponent(typeof(GUIText));
         scoreText.text = "Time: 0";
         Vector2 scoreOffset = scoreText.pixelOffset;
         scoreOffset.x = -(Screen.width / 2);
-        scoreText.pixelOffset = scoreOffset;
-        scoreOffset = scoreText.pixelOffset;
         scoreOffset.y = Screen.height / 2;
         scoreText.pixelOffset = scoreOffset;
         pauseGUI = (GUITexture)GameObject.Find("PauseGUI").GetComponent(typeof(GUITexture));
         Rect pauseInset = pauseGUI.pixelInset;
         // A tenth of the width tall and 0.8 of that wide, so 128 by 102.4 px at 1280 wide.
         pauseInset.height = Screen.width / 10;
-        pauseGUI.pixelInset = pauseInset;
-        float pauseWidth = pauseGUI.pixelInset.height / 1.25f;
-        pauseInset = pauseGUI.pixelInset;
-        pauseInset.width = pauseWidth;
-        pauseGUI.pixelInset = pauseInset;
-        pauseInset = pauseGUI.pixelInset;
+        pauseInset.width = pauseInset.height / 1.25f;
         pauseInset.x = Screen.width / 2.5f;
-        pauseGUI.pixelInset = pauseInset;
-        pauseInset = pauseGUI.pixelInset;
         pauseInset.y = -(Screen.height / 2.1f);
         pauseGUI.pixelInset = pauseInset;
         // Above 450 px tall the big font is used, otherwise the small one.
@@ -128,23 +111,13 @@ public class GameManager : MonoBehaviour
         }
         Rect backgroundInset = scoreBackground.pixelInset;
         backgroundInset.height = Screen.width / 20;
-        scoreBackground.pixelInset = backgroundInset;
-        float backgroundWidth = scoreBackground.pixelInset.height * 6;
-        backgroundInset = scoreBackground.pixelInset;
-        backgroundInset.width = backgroundWidth;
-        scoreBackground.pixelInset = backgroundInset;
-        backgroundInset = scoreBackground.pixelInset;
+        backgroundInset.width = backgroundInset.height * 6;
         backgroundInset.x = -(Screen.width / 2);
-        scoreBackground.pixelInset = backgroundInset;
-        float backgroundY = Screen.height / 2 - scoreBackground.pixelInset.height;
-        backgroundInset = scoreBackground.pixelInset;
-        backgroundInset.y = backgroundY;
+        backgroundInset.y = Screen.height / 2 - backgroundInset.height;
         scoreBackground.pixelInset = backgroundInset;
         scoreText.text = "Time: 0";
         Vector2 scoreOffset = scoreText.pixelOffset;
         scoreOffset.x = -(Screen.width / 2);
-        scoreText.pixelOffset = scoreOffset;
-        scoreOffset = scoreText.pixelOffset;
         scoreOffset.y = Screen.height / 2;
         scoreText.pixelOffset = scoreOffset;
         // PauseGUI is destroyed on death, so a resize after that must skip it.
@@ -152,15 +125,8 @@ public class GameManager : MonoBehaviour
         {
             Rect pauseInset = pauseGUI.pixelInset;
             pauseInset.height = Screen.width / 10;
-            pauseGUI.pixelInset = pauseInset;
-            float pauseWidth = pauseGUI.pixelInset.height / 1.25f;
-            pauseInset = pauseGUI.pixelInset;
-            pauseInset.width = pauseWidth;
-            pauseGUI.pixelInset = pauseInset;
-            pauseInset = pauseGUI.pixelInset;
+            pauseInset.width = pauseInset.height / 1.25f;
             pauseInset.x = Screen.width / 2.5f;
-            pauseGUI.pixelInset = pauseInset;
-            pauseInset = pauseGUI.pixelInset;
             pauseInset.y = -(Screen.height / 2.1f);
             pauseGUI.pixelInset = pauseInset;
         }
@@ -326,14 +292,8 @@ public class GameManager : MonoBehaviour
         playButton.texture = play;
         Rect playInset = playButton.pixelInset;
         playInset.x = -(Screen.width / 20);
-        playButton.pixelInset = playInset;
-        playInset = playButton.pixelInset;
         playInset.y = -(Screen.height / 10);
-        playButton.pixelInset = playInset;
-        playInset = playButton.pixelInset;
         playInset.width = Screen.width / 10;
-        playButton.pixelInset = playInset;
-        playInset = playButton.pixelInset;
         playInset.height = Screen.width / 10;
         playButton.pixelInset = playInset;
         GameObject replayObject = new GameObject("replayButton");
@@ -346,14 +306,8 @@ public class GameManager : MonoBehaviour
         // Replay sits a fifth of the width left of play, menu a fifth to the right, each a tenth
         // of the width square.
         replayInset.x = -(Screen.width / 20) - Screen.width / 5;
-        replayButton.pixelInset = replayInset;
-        replayInset = replayButton.pixelInset;
         replayInset.y = -(Screen.height / 10);
-        replayButton.pixelInset = replayInset;
-        replayInset = replayButton.pixelInset;
         replayInset.width = Screen.width / 10;
-        replayButton.pixelInset = replayInset;
-        replayInset = replayButton.pixelInset;
         replayInset.height = Screen.width / 10;
         replayButton.pixelInset = replayInset;
         GameObject menuObject = new GameObject("menuButton");
@@ -364,14 +318,8 @@ public class GameManager : MonoBehaviour
         menuButton.texture = menu;
         Rect menuInset = menuButton.pixelInset;
         menuInset.x = -(Screen.width / 20) + Screen.width / 5;
-        menuButton.pixelInset = menuInset;
-        menuInset = menuButton.pixelInset;
         menuInset.y = -(Screen.height / 10);
-        menuButton.pixelInset = menuInset;
-        menuInset = menuButton.pixelInset;
         menuInset.width = Screen.width / 10;
-        menuButton.pixelInset = menuInset;
-        menuInset = menuButton.pixelInset;
         menuInset.height = Screen.width / 10;
         menuButton.pixelInset = menuInset;
     }
@@ -411,14 +359,8 @@ public class GameManager : MonoBehaviour
         finalScoreBackgroundGUI.texture = backgroundImage;
         Rect finalInset = finalScoreBackgroundGUI.pixelInset;
         finalInset.height = Screen.height;
-        finalScoreBackgroundGUI.pixelInset = finalInset;
-        float finalWidth = finalScoreBackgroundGUI.pixelInset.height;
-        finalInset = finalScoreBackgroundGUI.pixelInset;
-        finalInset.width = finalWidth;
-        finalScoreBackgroundGUI.pixelInset = finalInset;
-        float finalX = -(finalScoreBackgroundGUI.pixelInset.width / 2);
-        finalInset = finalScoreBackgroundGUI.pixelInset;
-        finalInset.x = finalX;
+        finalInset.width = finalInset.height;
+        finalInset.x = -(finalInset.width / 2);
         finalScoreBackgroundGUI.pixelInset = finalInset;
         yield return StartCoroutine(slideDown());
         if (PlayerPrefs.HasKey("Record"))
@@ -446,9 +388,8 @@ public class GameManager : MonoBehaviour
         while (progress < 1f)
         {
             // Moves from the top half to the bottom half; at 1.5 per second it takes about 0.67 s.
-            var slideY = Mathf.Lerp(Screen.height / 2, -(Screen.height / 2), progress);
             Rect slideInset = finalScoreBackgroundGUI.pixelInset;
-            slideInset.y = slideY;
+            slideInset.y = Mathf.Lerp(Screen.height / 2, -(Screen.height / 2), progress);
             finalScoreBackgroundGUI.pixelInset = slideInset;
             yield return null;
             progress += Time.deltaTime * 1.5f;
@@ -470,8 +411,6 @@ public class GameManager : MonoBehaviour
         Vector2 countOffset = countGUI.pixelOffset;
         // "Go!" is shifted 25 px left instead of 10 to stay centred with its wider text.
         countOffset.x = Screen.width / 2 - 10;
-        countGUI.pixelOffset = countOffset;
-        countOffset = countGUI.pixelOffset;
         countOffset.y = Screen.height / 2;
         countGUI.pixelOffset = countOffset;
         countGUI.font = bigFont;

@@ -28,22 +28,18 @@ public class PlaneManager : MonoBehaviour {
 			move.x = Input.GetAxis ("Horizontal")*3;
 			move.z = Input.GetAxis ("Vertical")*3;
 			// Only x and y are overwritten from input; z velocity is kept as the physics left it.
-			rigidbody.velocity = new Vector3(move.x, rigidbody.velocity.y,rigidbody.velocity.z);
-			rigidbody.velocity = new Vector3(rigidbody.velocity.x, move.z,rigidbody.velocity.z);
+			rigidbody.velocity = new Vector3(move.x, move.z, rigidbody.velocity.z);
 
 			Vector3 finalCamPos = cameraChild.position;
 			// The camera moves half as far as the craft, so the craft drifts across the view
 			// instead of staying centred.
 			finalCamPos.y = (transform.position.y)*.5f;
+			finalCamPos.x = (transform.position.x)*.5f;
 			cameraChild.position = finalCamPos;
-			Vector3 pos = cameraChild.position;
-			pos.x = (transform.position.x)*.5f;
-			cameraChild.position = pos;
 		}
 		
 		else {
-			rigidbody.velocity = new Vector3(0,rigidbody.velocity.y, rigidbody.velocity.z);
-			rigidbody.velocity = new Vector3(rigidbody.velocity.x, 0,rigidbody.velocity.z);
+			rigidbody.velocity = new Vector3(0, 0, rigidbody.velocity.z);
 		}
 	}
 	
