@@ -41,9 +41,7 @@ public class CalibrateManager : MonoBehaviour
     }
     public virtual void  Update()
     {
-        int i = Input.touchCount;
-        int j;
-        for (j = 0; j < i; j++)
+        for (int j = 0; j < Input.touchCount; j++)
         {
             Touch touch = Input.GetTouch(j);
             Ray ray = Camera.main.ScreenPointToRay(touch.position);

@@ -7,9 +7,8 @@ public class Destroy : MonoBehaviour
 {
     public void Update()
     {
-        bool s = true;
         // Checked every frame; the object goes 1.5 s after emission is first seen.
-        if (GetComponent<ParticleEmitter>().particleEmitter.emit == s)
+        if (GetComponent<ParticleEmitter>().particleEmitter.emit)
         {
             Object.Destroy(gameObject, 1.5f);
         }

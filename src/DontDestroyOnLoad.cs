@@ -16,17 +16,15 @@ public class DontDestroyOnLoad : MonoBehaviour
         // exists, it stays put.
         if (GameObject.FindGameObjectWithTag("MainCamera") != null)
         {
-            float b = GameObject.FindGameObjectWithTag("MainCamera").transform.position.z + 5;
-            Vector3 a = transform.position;
-            a.z = b;
-            transform.position = a;
+            Vector3 position = transform.position;
+            position.z = GameObject.FindGameObjectWithTag("MainCamera").transform.position.z + 5;
+            transform.position = position;
         }
         else if (GameObject.FindGameObjectWithTag("MenuCam") != null)
         {
-            float b = GameObject.FindGameObjectWithTag("MenuCam").transform.position.z + 5;
-            Vector3 a = transform.position;
-            a.z = b;
-            transform.position = a;
+            Vector3 position = transform.position;
+            position.z = GameObject.FindGameObjectWithTag("MenuCam").transform.position.z + 5;
+            transform.position = position;
         }
     }
     public void Main() { }

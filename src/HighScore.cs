@@ -35,10 +35,9 @@ public class HighScore : MonoBehaviour {
 		else	
 			leSkin.font = smallFont;
 		// Integer division: a 720-pixel screen gives an offset of 7.
-		int newOffset = Screen.height/100;
-		Vector2 pastVector = leSkin.box.contentOffset;
-		pastVector.y = newOffset;
-		leSkin.box.contentOffset = pastVector; 
+		Vector2 contentOffset = leSkin.box.contentOffset;
+		contentOffset.y = Screen.height/100;
+		leSkin.box.contentOffset = contentOffset;
 	}
 
 	public void OnGUI () {

@@ -15,8 +15,6 @@ public class Menu : MonoBehaviour {
 	public int screenWidth;
 	
 	public void Start () {
-		// PlayerPrefsX.GetBool is compared with this true, so it amounts to a plain truth test.
-		bool isTrue = true;
 		// Restores normal time in case the previous scene left it changed.
 		Time.timeScale = 1;
 		if (PlayerPrefs.HasKey("Volume"))
@@ -29,7 +27,7 @@ public class Menu : MonoBehaviour {
 			// Spawns music only if none exists yet, so coming back to the menu does not start a
 			// second track.
 			if (GameObject.FindGameObjectWithTag("Music")==null)
-				if (PlayerPrefsX.GetBool("Music") == isTrue)
+				if (PlayerPrefsX.GetBool("Music"))
 					Instantiate(musicPrefab, transform.position, Quaternion.identity);
 		} else {
 			PlayerPrefsX.SetBool("Music", true);
@@ -82,11 +80,11 @@ public class Menu : MonoBehaviour {
 				}
 				 
 				else {
-					(GameObject.Find("Play").GetComponent(typeof(Transform)) as Transform).renderer.material.SetColor("_Color", Color.white);
-					(GameObject.Find("Back").GetComponent(typeof(Transform)) as Transform).renderer.material.SetColor("_Color", Color.white);
-					(GameObject.Find("Back2").GetComponent(typeof(Transform)) as Transform).renderer.material.SetColor("_Color", Color.white);
-					(GameObject.Find("Options").GetComponent(typeof(Transform)) as Transform).renderer.material.SetColor("_Color", Color.white);
-					(GameObject.Find("Scores").GetComponent(typeof(Transform)) as Transform).renderer.material.SetColor("_Color", Color.white);
+					GameObject.Find("Play").GetComponent(typeof(Transform)).renderer.material.SetColor("_Color", Color.white);
+					GameObject.Find("Back").GetComponent(typeof(Transform)).renderer.material.SetColor("_Color", Color.white);
+					GameObject.Find("Back2").GetComponent(typeof(Transform)).renderer.material.SetColor("_Color", Color.white);
+					GameObject.Find("Options").GetComponent(typeof(Transform)).renderer.material.SetColor("_Color", Color.white);
+					GameObject.Find("Scores").GetComponent(typeof(Transform)).renderer.material.SetColor("_Color", Color.white);
 				}
 			}
 			else if (hit.transform.tag == "Button"){
@@ -94,11 +92,11 @@ public class Menu : MonoBehaviour {
 				// again.
 				hit.transform.renderer.material.SetColor("_Color", Color.grey);
 			} else {
-				(GameObject.Find("Play").GetComponent(typeof(Transform)) as Transform).renderer.material.SetColor("_Color", Color.white);
-				(GameObject.Find("Back").GetComponent(typeof(Transform)) as Transform).renderer.material.SetColor("_Color", Color.white);
-				(GameObject.Find("Back2").GetComponent(typeof(Transform)) as Transform).renderer.material.SetColor("_Color", Color.white);
-				(GameObject.Find("Options").GetComponent(typeof(Transform)) as Transform).renderer.material.SetColor("_Color", Color.white);
-				(GameObject.Find("Scores").GetComponent(typeof(Transform)) as Transform).renderer.material.SetColor("_Color", Color.white);
+				GameObject.Find("Play").GetComponent(typeof(Transform)).renderer.material.SetColor("_Color", Color.white);
+				GameObject.Find("Back").GetComponent(typeof(Transform)).renderer.material.SetColor("_Color", Color.white);
+				GameObject.Find("Back2").GetComponent(typeof(Transform)).renderer.material.SetColor("_Color", Color.white);
+				GameObject.Find("Options").GetComponent(typeof(Transform)).renderer.material.SetColor("_Color", Color.white);
+				GameObject.Find("Scores").GetComponent(typeof(Transform)).renderer.material.SetColor("_Color", Color.white);
 			}
 		}
 		if (rotate) {
