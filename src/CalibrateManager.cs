@@ -49,9 +49,9 @@ public class CalibrateManager : MonoBehaviour
             if (Physics.Raycast(ray, out hit, 100))
             {
                 // Actions fire when any current touch ends, using the hit found for touch j.
-                foreach (Touch a in Input.touches)
+                foreach (Touch anyTouch in Input.touches)
                 {
-                    if (a.phase == TouchPhase.Ended)
+                    if (anyTouch.phase == TouchPhase.Ended)
                     {
                         if (hit.transform.name == "Set")
                         {

@@ -53,10 +53,10 @@ public class Options : MonoBehaviour {
             	}
 			}
 			
-			GUIContent content3 = new GUIContent();
-			content3.text = "Audio volume";
-			Vector2 size3 = guiStyle.CalcSize(content3);
-			GUI.Label(new Rect (Screen.width/2 -size3.x/2, Screen.height/2.7f, size3.x,size3.y), "Audio volume");
+			GUIContent volumeContent = new GUIContent();
+			volumeContent.text = "Audio volume";
+			Vector2 volumeSize = guiStyle.CalcSize(volumeContent);
+			GUI.Label(new Rect (Screen.width/2 -volumeSize.x/2, Screen.height/2.7f, volumeSize.x,volumeSize.y), "Audio volume");
 			// The thumb size is 0 on a 0–1 range, so the value runs the whole range.
 			soundVolume = GUI.HorizontalScrollbar(new Rect(Screen.width/2-Screen.width/6,Screen.height/2.3f,Screen.width/3,Screen.height/20), soundVolume, 0, 0,1);
 			if(GUI.Button(new Rect(Screen.width/2-Screen.width/6,Screen.height/1.95f,Screen.width/3,Screen.height/8), "Credits")){

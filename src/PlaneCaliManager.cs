@@ -24,7 +24,7 @@ public class PlaneCaliManager : MonoBehaviour
     }
     public virtual void Update()
     {
-        Vector3 origen = Vector3.zero;
+        Vector3 move = Vector3.zero;
         // This is 0 at the calibrated pose. It is capped at 1 - tiltDegree, with no lower cap.
         float tiltAmount = Input.acceleration.x + tiltDegree;
         if (tiltAmount <= 1 - tiltDegree)
@@ -34,12 +34,12 @@ public class PlaneCaliManager : MonoBehaviour
         {
             tiltAmount = 1 - tiltDegree;
         }
-        origen.x = -(Input.acceleration.y) * 15;
-        origen.z = tiltAmount * rotateSpeed;
+        move.x = -(Input.acceleration.y) * 15;
+        move.z = tiltAmount * rotateSpeed;
         Vector3 velocity = rigidbody.velocity;
-        velocity.x = origen.x;
+        velocity.x = move.x;
         // The sideways tilt drives world y, not z.
-        velocity.y = origen.z;
+        velocity.y = move.z;
         rigidbody.velocity = velocity;
         Vector3 cameraPosition = cameraChild.position;
         // The camera child tracks the ball at half its offset.

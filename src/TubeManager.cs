@@ -30,9 +30,9 @@ public class TubeManager : MonoBehaviour {
 		instantiatedObstacle.localPosition = new Vector3(0,0,15*obstacles);
 		obstacles +=1;
 		instantiatedObstacle.transform.name = "" + obstacles;
-		ObstacleManager maltObstacleManager = instantiatedObstacle.GetComponent<ObstacleManager>();
-		if (maltObstacleManager)
-			maltObstacleManager.rotateSpeed = Random.Range(-100,100);
+		ObstacleManager obstacleManager = instantiatedObstacle.GetComponent<ObstacleManager>();
+		if (obstacleManager)
+			obstacleManager.rotateSpeed = Random.Range(-100,100);
 		
 		InstantiatedObstacles.Add(instantiatedObstacle.gameObject);
 		// Keeps the list length fixed by destroying the oldest obstacle for each new one.
@@ -46,9 +46,9 @@ public class TubeManager : MonoBehaviour {
 		obstacle.localPosition = new Vector3(0,0,position);
 		obstacles +=1;
 		
-		ObstacleManager maltObstacleManager = obstacle.GetComponent<ObstacleManager>();
-		if (maltObstacleManager)
-			maltObstacleManager.rotateSpeed = Random.Range(-100,100);
+		ObstacleManager obstacleManager = obstacle.GetComponent<ObstacleManager>();
+		if (obstacleManager)
+			obstacleManager.rotateSpeed = Random.Range(-100,100);
 			
 		// Moves this obstacle's "Dead" children back to the shared pool so a random one can be
 		// picked below.
@@ -59,9 +59,9 @@ public class TubeManager : MonoBehaviour {
 			}
 		}
 		
-		GameObject[] yess = GameObject.FindGameObjectsWithTag("Waiting");
+		GameObject[] waiting = GameObject.FindGameObjectsWithTag("Waiting");
 		// Needs at least one "Waiting" object in the scene, or indexing the empty array throws.
-		GameObject obj = yess[Random.Range(0, yess.Length)];
+		GameObject obj = waiting[Random.Range(0, waiting.Length)];
 		obj.transform.parent = obstacle;
 		obj.transform.localPosition = new Vector3(0,0,0);
 		obj.transform.tag = "Dead";
@@ -77,18 +77,18 @@ public class TubeManager : MonoBehaviour {
 		transform.Translate(new Vector3(0,0,-Time.deltaTime*speed));
 		// tubeLength grows by 15 per recycle, so one obstacle is moved per 15 units travelled.
 		if (Mathf.Abs(transform.position.z) > tubeLength){
-			Transform instantiatedObstacle = null;
+			Transform passedObstacle = null;
 			// Picks the child with the lowest world z, the one already passed by the player.
-			foreach (Transform obstacless in transform) {
-				if (instantiatedObstacle == null){
-					instantiatedObstacle = obstacless;
+			foreach (Transform obstacle in transform) {
+				if (passedObstacle == null){
+					passedObstacle = obstacle;
 				} else {
-					if (obstacless.transform.position.z < instantiatedObstacle.transform.position.z){
-						instantiatedObstacle = obstacless;
+					if (obstacle.transform.position.z < passedObstacle.transform.position.z){
+						passedObstacle = obstacle;
 					}
 				}
 			}
-			Reuse(instantiatedObstacle);
+			Reuse(passedObstacle);
 			tubeLength += 15;
 		}
 		}
