@@ -1,6 +1,6 @@
-// The start: does the engine's part that the scene files would, building the three scenes in code
-// with the inspector values that the scripts look up, and stands in for the player's screen, mouse,
-// keys and phone with commands read from standard input, one a line.
+// Runs the game without the engine: does the engine's part that the scene files would, building the
+// three scenes in code with the inspector values that the scripts look up, and stands in for the
+// player's screen, mouse, keys and phone with commands read from standard input, one a line.
 using System;
 using System.Globalization;
 using System.IO;

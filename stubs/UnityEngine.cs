@@ -13,12 +13,12 @@ using System.Reflection;
 
 namespace UnityEngine {
 
-/// <summary>The frame loop, the scenes that the start registers, and the input that it feeds in.</summary>
+/// <summary>The frame loop, the scenes that example/Program.cs registers, and the input that it feeds in.</summary>
 public static class Engine {
     public static readonly List<GameObject> objects = new List<GameObject>();
     public static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
     public static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
-    /// <summary>Every GUI label, box, button and field of the last frame, for the start's show.</summary>
+    /// <summary>Every GUI label, box, button and field of the last frame, for the show command.</summary>
     public static readonly List<string> drawn = new List<string>();
     public static Vector3 mouse, tilt;
     public static bool click, quit;
@@ -563,7 +563,7 @@ public static class Screen {
 public static class Application {
     public static string loadedLevelName;
 
-    /// <summary>Loads at the end of the frame, through the scenes that the start registers.</summary>
+    /// <summary>Loads at the end of the frame, through the scenes that example/Program.cs registers.</summary>
     public static void LoadLevel(string name) => Engine.pending = name;
 
     public static void Quit() {

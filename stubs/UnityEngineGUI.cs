@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's GUI (immediate-mode GUI, GUIText, GUITexture): nothing is drawn;
-// each control of a frame is remembered for the start's show, and a button is true when the frame's
+// each control of a frame is remembered for the show command, and a button is true when the frame's
 // click falls inside it. Fonts and textures are names only: the art is a blank placeholder.
 using System.Globalization;
 using System.Linq;

@@ -6,7 +6,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>Each job through the start's scenes and commands, at 800x480, with the prefs in a temporary file.</summary>
+/// <summary>Each part of the game through the example's scenes and commands, at 800x480, with the prefs in a temporary file.</summary>
 public class GameTests {
     public GameTests() {
         Environment.SetEnvironmentVariable("PLAYERPREFS", Path.Combine(Path.GetTempPath(), "tube-tests-playerprefs.txt"));
